@@ -1,0 +1,5 @@
+using Newtonsoft.Json;
+
+namespace ICareFone.ViewModel.ViewModels.Apps.TransferPhone.JsonData
+{
+}
