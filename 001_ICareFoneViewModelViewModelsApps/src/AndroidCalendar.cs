@@ -29,6 +29,13 @@ namespace ICareFone.ViewModel.ViewModels.Apps.TransferPhone.JsonData
         public int bysetpos { get; set; }
     }
 
+    public class AndroidCalendar
+    {
+        public AndroidMainInfo mainInfo { get; set; }
+
+        public AndroidRepeatRemind repeatRemind { get; set; }
+    }
+
     public class AndroidCalendarInfo : IReturnDataInfo
     {
         /// <summary>

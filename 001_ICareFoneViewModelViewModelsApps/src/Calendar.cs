@@ -10,6 +10,11 @@ namespace ICareFone.ViewModel.ViewModels.Apps.TransferPhone.JsonData
         public List<string> color { get; set; }
     }
 
+    public class Calendar
+    {
+        public MainInfo mainInfo { get; set; }
+    }
+
     public class CalendarInfo : IReturnDataInfo
     {
         /// <summary>

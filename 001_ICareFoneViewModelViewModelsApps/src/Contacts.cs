@@ -60,6 +60,16 @@ namespace ICareFone.ViewModel.ViewModels.Apps.TransferPhone.JsonData
         public string label { get; set; }
         public string value { get; set; }
     }
+    public class ExtraNameInfo
+    {
+        public string label { get; set; }
+        public string value { get; set; }
+    }
+    public class ExtraAddressInfo
+    {
+        public string label { get; set; }
+        public string value { get; set; }
+    }
     public class PhoneNumber
     {
         public string label { get; set; }
