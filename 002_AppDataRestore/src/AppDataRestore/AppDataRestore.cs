@@ -268,6 +268,15 @@ namespace AppDataRestore
         {
             return m_InfoSize;
         }
+
+        /// <summary>
+        /// Keeps the engine's buffer and its size as given, for GetDBInfo and GetInfoSize.
+        /// </summary>
+        unsafe public void CreateDBInfo(sbyte* info, int info_len)
+        {
+            m_pDBInfo = info;
+            m_InfoSize = info_len;
+        }
         /// <summary>
         /// Calls StopPackage at most once per run. The flag is set back to true afterwards, so
         /// repeated Stop calls do not stop the scan twice.

@@ -6,7 +6,6 @@ namespace AppDataRestore
 {
 	using TS.Foundation;
 	using TS.Foundation.Message.iOSDevice;
-    using TS.Foundation.Data.Backup;
 
     /// <summary>
     /// Lazily creates one AndroidDeviceManagerImpl for the process. The outer null check avoids
@@ -48,12 +47,11 @@ namespace AppDataRestore
     }
 
     /// <summary>
-    /// Wraps the native Android device calls. _TSLog is never assigned here, so the methods that
-    /// write to it throw NullReferenceException before they reach the native call.
+    /// Wraps the native Android device calls, logging through _TSLog.
     /// </summary>
     public class AndroidDeviceManagerImpl : AndroidDeviceManagerSingleton, TS.Foundation.IAndroidDeviceManager, IDisposable
     {
-        private TSLog _TSLog;
+        private TSLog _TSLog = new TSLog();
         public virtual event TS.Foundation.Message.AndroidDevice.AndroidDeviceStateChangedBaseHandler AndroidDeviceStateChangedEvent;
         protected virtual void raise_AndroidDeviceStateChangedEvent(object value0, TS.Foundation.Message.AndroidDevice.AndroidDeviceStateChangedBaseMessage value1)
         {
@@ -61,6 +59,16 @@ namespace AppDataRestore
             {
                 AndroidDeviceStateChangedEvent(value0, value1);
             }
+        }
+
+        /// <summary>
+        /// The engine's device-state callback: raises AndroidDeviceStateChangedEvent with the
+        /// decoded text and returns 0.
+        /// </summary>
+        public unsafe int RaiseAndroidDeviceListenEvent(sbyte* info, int info_len)
+        {
+            raise_AndroidDeviceStateChangedEvent(this, new TS.Foundation.Message.AndroidDevice.AndroidDeviceStateChangedBaseMessage(StringConverter.ToCSharpString(info, 65001)));
+            return 0;
         }
 
         /**  接口实现  **/

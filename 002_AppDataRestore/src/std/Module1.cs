@@ -486,6 +486,11 @@ namespace AppDataRestore {
 
 
 internal class StringConverter {
+    /// <summary>
+    /// Decodes the NUL-terminated native text in the given code page (65001 is UTF-8); a null
+    /// pointer gives null.
+    /// </summary>
+    internal static unsafe string ToCSharpString(sbyte* text, int codePage) { if (text == null) { return null; } int length = 0; while (text[length] != 0) { length++; } return new string(text, 0, length, System.Text.Encoding.GetEncoding(codePage)); }
 }
 namespace AppDataRestore {
     public class RestoreManagerBase {

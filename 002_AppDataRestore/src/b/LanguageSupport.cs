@@ -1,0 +1,15 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace b
+{
+	/// <summary>
+	/// The module's startup state; its first 8 bytes are a GcHandleHolder.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential, Size = 8)]
+	[NativeCppClass]
+	internal struct LanguageSupport
+	{
+		private long _data;
+	}
+}

@@ -1,0 +1,77 @@
+// Stand-in for the native half's runtime (the MSVC C/C++ runtime, STL and JsonCpp that were linked
+// into the module): the functions and globals that Module1.cs calls, doing their plain work here.
+using System;
+using System.Runtime.InteropServices;
+using std;
+using b;
+
+internal partial class Module1 {
+    // The module's startup state.
+    internal static bool ddk, ddq, ddi, ddo, ddn;
+    internal static int ddm, ddd, ddl;
+    internal static Progress ddp, ddf, ddr, ddh;
+    internal static __scrt_native_startup_state __scrt_current_native_startup_state;
+    // No native DllMain call is under way in a managed process.
+    internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
+
+    internal static bool frg() { return AppDomain.CurrentDomain.IsDefaultAppDomain(); }
+    internal static bool frh() { return __scrt_is_safe_for_managed_code(); }
+    internal static unsafe void frk() { DefaultDomainCallback(null); ddk = true; }
+    internal static unsafe void fry(LanguageSupport* self) { if (ShouldInitialize()) { InitializeDefaultDomain(self); } InitializeUninitializer(self); ddm = 1; ddi = true; }
+    internal static void fsb() { _exit_callback(); }
+
+    // The lock: a GCHandle to the lock object (dfr) and its reference count (dfs).
+    internal static long dfr;
+    internal static int dfs;
+    internal static void fsn(object value) { dfr = (long)GCHandle.ToIntPtr(GCHandle.Alloc(value)); }
+    internal static object fso() { return dfr == 0 ? null : GCHandle.FromIntPtr(new IntPtr(dfr)).Target; }
+    internal static void fsp() { GCHandle.FromIntPtr(new IntPtr(dfr)).Free(); dfr = 0; }
+
+    // The at-exit lists of the module (dfp..dft) and of the domain, each of a fixed capacity.
+    internal static unsafe delegate*<void>* dfp, dft, __onexitbegin_app_domain, __onexitend_app_domain;
+    internal static int dfq, __exit_list_size_app_domain;
+    internal static unsafe void* EncodePointer(void* ptr) { return ptr; }
+    internal static unsafe int _atexit_m(delegate*<void> function) { if (dfp == null) { _initatexit_m(); } if (dft - dfp >= dfq) { return -1; } *dft++ = function; return 0; }
+    internal static unsafe void _exit_callback() { RunExitList(ref dfp, ref dft); }
+    internal static unsafe void _app_exit_callback() { RunExitList(ref __onexitbegin_app_domain, ref __onexitend_app_domain); }
+    /// <summary>
+    /// Runs the functions newest first, then frees the list.
+    /// </summary>
+    static unsafe void RunExitList(ref delegate*<void>* begin, ref delegate*<void>* end) { if (begin == null) { return; } while (end > begin) { delegate*<void> function = *--end; function(); } Marshal.FreeHGlobal((IntPtr)begin); begin = end = null; }
+    internal static void _cexit() { fflush(IntPtr.Zero); }
+
+    [DllImport("libc")] static extern int fflush(IntPtr file);
+    [DllImport("libc")] internal static extern unsafe int fgetc(_iobuf* file);
+    [DllImport("libc")] internal static extern unsafe int fputc(int c, _iobuf* file);
+    [DllImport("libc")] internal static extern unsafe int ungetc(int c, _iobuf* file);
+
+    internal static unsafe void delete(void* ptr, ulong size) { Marshal.FreeHGlobal((IntPtr)ptr); }
+    internal static unsafe void* memmove(void* destination, void* source, ulong count) { Buffer.MemoryCopy(source, destination, count, count); return destination; }
+
+    internal static unsafe void __ehvec_ctor(void* ptr, ulong size, ulong count, delegate*<void*, void> constructor, delegate*<void*, void> destructor) { ulong built = 0; try { for (; built < count; built++) { constructor((byte*)ptr + built * size); } } catch { __ehvec_dtor(ptr, size, built, destructor); throw; } }
+    internal static unsafe void __ehvec_dtor(void* ptr, ulong size, ulong count, delegate*<void*, void> destructor) { while (count > 0) { destructor((byte*)ptr + --count * size); } }
+    internal static unsafe void __ExceptionPtrCopy(void* destination, void* source) { memmove(destination, source, 16); }
+    internal static unsafe void __ExceptionPtrDestroy(void* value) { new Span<byte>(value, 16).Clear(); }
+
+    // Json.Value: 40 bytes, copied and cleared as a whole.
+    internal static unsafe void enk(Json.Value* destination, Json.Value* source) { memmove(destination, source, 40); }
+    internal static unsafe void enl(Json.Value* value) { new Span<byte>(value, 40).Clear(); }
+
+    // The queue of Json.Value behind ControlBlock40A: its array, count and capacity.
+    internal static unsafe void flc(MapHeader* self, Json.Value* value) { long* header = (long*)self; if (header[1] == header[2]) { header[2] = header[2] * 2 + 1; header[0] = (long)Marshal.ReAllocHGlobal((IntPtr)header[0], (IntPtr)(header[2] * 40)); } enk((Json.Value*)header[0] + header[1]++, value); }
+    internal static unsafe Json.Value* fle(MapHeader* self) { return (Json.Value*)((long*)self)[0]; }
+    internal static unsafe void fld(MapHeader* self) { long* header = (long*)self; for (long i = 0; i < header[1]; i++) { enl((Json.Value*)header[0] + i); } Marshal.FreeHGlobal((IntPtr)header[0]); header[0] = header[1] = header[2] = 0; }
+
+    internal static unsafe IteratorRef* fmg(IteratorRef* self, IteratorRef* right) { *(long*)self = *(long*)right; return self; }
+    internal static unsafe Json.Value* fml(MapIteratorBase* self) { return (Json.Value*)(*(long*)self); }
+
+    // The facet registry: a list of 16-byte nodes, each the next link and the facet it holds.
+    internal static unsafe _Fac_node* dgt;
+    internal static unsafe void fta(_Fac_node* node) { void* facet = (void*)((long*)node)[1]; if (facet != null) { delete(facet, 8); } ((long*)node)[1] = 0; }
+    internal static unsafe void fte() { TidyFacetRegistry(null); }
+
+    /// <summary>
+    /// Stops the backup analysis that the engine is running.
+    /// </summary>
+    internal static int TSDataPackageStop() { return NativeMethods.StopPackage(); }
+}
