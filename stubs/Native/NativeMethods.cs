@@ -8,7 +8,9 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
+using AppDataRestore;
 using TS.Foundation;
+using TS.Foundation.Data.AndroidBackup;
 using TS.Foundation.Enums;
 
 /// <summary>
@@ -22,10 +24,19 @@ internal unsafe struct TSRestoreParams
 
 internal static unsafe class NativeMethods
 {
+    static string Devices => Environment.GetEnvironmentVariable("STUB_DEVICES");
+
     static string[] Phones()
     {
-        string devices = Environment.GetEnvironmentVariable("STUB_DEVICES");
-        return devices != null && Directory.Exists(devices) ? Directory.GetDirectories(devices) : new string[0];
+        return Devices != null && Directory.Exists(Devices) ? Directory.GetDirectories(Devices) : new string[0];
+    }
+
+    /// <summary>
+    /// The folder of the connected phone with that serial, or null.
+    /// </summary>
+    static string Phone(string serial)
+    {
+        return Phones().FirstOrDefault(phone => Path.GetFileName(phone) == serial);
     }
 
     /// <summary>
@@ -46,6 +57,7 @@ internal static unsafe class NativeMethods
             return 2;
         }
         string[] files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
+        Array.Sort(files, StringComparer.Ordinal);
         Progress(pParams, TSRestoreProgressType.RESTORE_PROGRESS_START, $"0/{files.Length}");
         for (int i = 0; i < files.Length; i++)
         {
@@ -67,8 +79,7 @@ internal static unsafe class NativeMethods
 
     internal static int StartAdbServer(bool killOther)
     {
-        string devices = Environment.GetEnvironmentVariable("STUB_DEVICES");
-        if (s_listener != null || devices == null || !Directory.Exists(devices))
+        if (s_listener != null || Devices == null || !Directory.Exists(Devices))
         {
             return 0;
         }
@@ -76,7 +87,7 @@ internal static unsafe class NativeMethods
         {
             ReportDevice(Path.GetFileName(phone), "device");
         }
-        s_listener = new FileSystemWatcher(devices) { NotifyFilter = NotifyFilters.DirectoryName };
+        s_listener = new FileSystemWatcher(Devices) { NotifyFilter = NotifyFilters.DirectoryName };
         s_listener.Created += (sender, e) => ReportDevice(e.Name, "device");
         s_listener.Deleted += (sender, e) => ReportDevice(e.Name, "offline");
         s_listener.EnableRaisingEvents = true;
@@ -148,5 +159,124 @@ internal static unsafe class NativeMethods
         s_scanTypes.Clear();
         Marshal.FreeCoTaskMem((IntPtr)s_packageInfo);
         s_packageInfo = null;
+    }
+
+    /* App backup and restore: the app's folder, named by its AppType, copied between the phone and
+       a local folder. The phone's screen (password, restart, confirmation) is not rebuilt. */
+    static AndroidBackupAndRestoreManagerImpl s_manager;
+    static string s_cancelSerial;
+
+    internal static void InitBackupAndRestore(string config, string log, string resource, AndroidBackupAndRestoreManagerImpl manager)
+    {
+        s_manager = manager;
+    }
+
+    internal static void UninitBackupAndRestore()
+    {
+        s_manager = null;
+    }
+
+    internal static int BackupAndroidApp(string serial, string localPath, string tempPath, string apkPath, string apkVersion, AppType appType, bool installOrgApk)
+    {
+        string phone = Phone(serial);
+        return phone == null ? 1 : CopyApp(serial, Path.Combine(phone, appType.ToString()), Path.Combine(localPath, appType.ToString()));
+    }
+
+    internal static int RestoreAndroidApp(string serial, string localPath, string tempPath, string apkPath, string apkVersion, AppType appType, bool installOrgApk)
+    {
+        string phone = Phone(serial);
+        return phone == null ? 1 : CopyApp(serial, Path.Combine(localPath, appType.ToString()), Path.Combine(phone, appType.ToString()));
+    }
+
+    /// <summary>
+    /// Copies every file, reporting each and the end; CancelOperation for the serial stops it.
+    /// </summary>
+    static int CopyApp(string serial, string from, string to)
+    {
+        if (!Directory.Exists(from))
+        {
+            return 2;
+        }
+        s_cancelSerial = null;
+        string[] files = Directory.GetFiles(from, "*", SearchOption.AllDirectories);
+        Array.Sort(files, StringComparer.Ordinal);
+        int copied = 0;
+        for (; copied < files.Length && s_cancelSerial != serial; copied++)
+        {
+            string name = Path.GetRelativePath(from, files[copied]);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(to, name)));
+            File.Copy(files[copied], Path.Combine(to, name), true);
+            ReportBackup(CallbackType.BACKUP_RESTORE_FILE, $"{copied + 1}/{files.Length} {name}");
+        }
+        ReportBackup(CallbackType.BACKUP_RESTORE_FINISHED, $"{copied}/{files.Length}");
+        return copied == files.Length ? 0 : 3;
+    }
+
+    static void ReportBackup(CallbackType type, string text)
+    {
+        if (s_manager != null)
+        {
+            sbyte* info = Utf8(text, out int length);
+            s_manager.RaiseBackupAndRestoreEvent(type, info, length);
+            Marshal.FreeCoTaskMem((IntPtr)info);
+        }
+    }
+
+    internal static void CancelOperation(string serial)
+    {
+        s_cancelSerial = serial;
+    }
+
+    internal static int InputBackupPassword(string serial, string password)
+    {
+        return Phone(serial) == null ? 1 : 0;
+    }
+
+    internal static void DeviceRestartCompleteNotification(string serial) { }
+
+    internal static void WhetherContinueCurrentOperation(string serial, OperatorTypeAfterFail afterFail) { }
+
+    internal static void RedisplayBackupRestoreConfirmUI(string serial) { }
+
+    internal static bool IsWhatsappActive(AppType appType, string backupFolder)
+    {
+        string folder = Path.Combine(backupFolder, appType.ToString());
+        return Directory.Exists(folder) && Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).Any();
+    }
+
+    internal static int InstallOriginWhatsapp(AppType appType, string serial)
+    {
+        return Phone(serial) == null ? 1 : 0;
+    }
+
+    /// <summary>
+    /// The files under a folder of the phone; none when the phone or the folder is not there.
+    /// </summary>
+    static IEnumerable<FileInfo> PhoneFiles(string serial, string folder)
+    {
+        string phone = Phone(serial);
+        return phone != null && Directory.Exists(Path.Combine(phone, folder)) ? new DirectoryInfo(Path.Combine(phone, folder)).EnumerateFiles("*", SearchOption.AllDirectories) : new FileInfo[0];
+    }
+
+    internal static long GetWhatsappMediaSize(string serial)
+    {
+        return PhoneFiles(serial, "WhatsApp/Media").Sum(file => file.Length);
+    }
+
+    internal static int GetWhatsappLastBackupInfo(string serial, ref long timestamp, ref long backupSize)
+    {
+        FileInfo newest = PhoneFiles(serial, "WhatsApp/Databases").OrderByDescending(file => file.LastWriteTimeUtc).FirstOrDefault();
+        if (newest == null)
+        {
+            return 1;
+        }
+        timestamp = new DateTimeOffset(newest.LastWriteTimeUtc).ToUnixTimeSeconds();
+        backupSize = newest.Length;
+        return 0;
+    }
+
+    internal static List<string> GetWhatsappFiles(string serial)
+    {
+        return PhoneFiles(serial, "WhatsApp").Select(file => Path.GetRelativePath(Phone(serial), file.FullName)).ToList();
     }
 }
