@@ -15,9 +15,9 @@ namespace AppDataRestore
     using TS.Foundation.Data.AndroidBackup;
 
     /// <summary>
-    /// Android messaging-app backup and restore manager. Most members throw
-    /// NotImplementedException, so callers must not reach them; only the event, the native callback
-    /// entry, the two size/info getters and Dispose return normally.
+    /// Android messaging-app backup and restore manager: each member calls into the engine, which
+    /// reports back through RaiseBackupAndRestoreEvent once InitBackupAndRestore has handed it this
+    /// manager.
     /// </summary>
     public class AndroidBackupAndRestoreManagerImpl : RestoreManagerBase, IAndroidBackupAndRestoreManager, IDisposable
     {
@@ -37,23 +37,24 @@ namespace AppDataRestore
         }
 
         /// <summary>
-        /// Native callback entry point. It ignores the type and the buffer and always returns 0, so
-        /// no event is raised from here.
+        /// Native callback entry point: raises AndroidDeviceBackupAndRestoreBaseEvent with the type
+        /// and the decoded text, and returns 0.
         /// </summary>
         unsafe public int RaiseBackupAndRestoreEvent(CallbackType type, sbyte* info, int info_len)
         {
+            raise_AndroidDeviceBackupAndRestoreBaseEvent(this, new AndroidDeviceBackupAndRestoreBaseMessage(type, StringConverter.ToCSharpString(info, 65001)));
             return 0;
         }
 
 
         public virtual void InitBackupAndRestore(string config, string log, string resource)
         {
-            throw new NotImplementedException();
+            NativeMethods.InitBackupAndRestore(config, log, resource, this);
         }
 
         public virtual void UninitBackupAndRestore()
         {
-            throw new NotImplementedException();
+            NativeMethods.UninitBackupAndRestore();
         }
 
         public virtual int BackupAndroidApp(
@@ -66,7 +67,7 @@ namespace AppDataRestore
             bool installOrgApk
             )
         {
-            throw new NotImplementedException();
+            return NativeMethods.BackupAndroidApp(serialNum, localPath, tempPath, apkPath, apkVersion, appType, installOrgApk);
         }
 
         public virtual int RestoreAndroidApp(
@@ -79,7 +80,7 @@ namespace AppDataRestore
             bool installOrgApk
             )
         {
-            throw new NotImplementedException();
+            return NativeMethods.RestoreAndroidApp(serialNum, localPath, tempPath, apkPath, apkVersion, appType, installOrgApk);
         }
 
         public virtual int InputBackupPassword(
@@ -87,59 +88,60 @@ namespace AppDataRestore
                 string password
             )
         {
-            throw new NotImplementedException();
+            return NativeMethods.InputBackupPassword(serialNum, password);
         }
 
         public virtual void DeviceRestartCompleteNotification(string serialNum)
         {
-            throw new NotImplementedException();
+            NativeMethods.DeviceRestartCompleteNotification(serialNum);
         }
 
         public virtual bool IsWhatsappActive(AppType appType, string backupFolder)
         {
-            throw new NotImplementedException();
+            return NativeMethods.IsWhatsappActive(appType, backupFolder);
         }
 
         public virtual int InstallOriginWhatsapp(AppType appType, string serialNum)
         {
-            throw new NotImplementedException();
+            return NativeMethods.InstallOriginWhatsapp(appType, serialNum);
         }
 
         public virtual void WhetherContinueCurrentOperation(string serialNum, OperatorTypeAfterFail afterFail)
         {
-            throw new NotImplementedException();
+            NativeMethods.WhetherContinueCurrentOperation(serialNum, afterFail);
         }
 
 
         public virtual void RedisplayBackupRestoreConfirmUI(string serialNum)
         {
-            throw new NotImplementedException();
+            NativeMethods.RedisplayBackupRestoreConfirmUI(serialNum);
         }
 
         public virtual void CancelOperation(string serialNum)
         {
-            throw new NotImplementedException();
+            NativeMethods.CancelOperation(serialNum);
         }
 
         /// <summary>
-        /// Always reports 0 bytes, whatever the serial number.
+        /// The bytes of the WhatsApp media on the phone.
         /// </summary>
         public virtual long GetWhatsappMediaSize(string serialNum)
         {
-            return 0;
+            return NativeMethods.GetWhatsappMediaSize(serialNum);
         }
 
         /// <summary>
-        /// Leaves timestamp and backupSize as the caller passed them and always returns 0.
+        /// Fills in the time and size of the phone's last WhatsApp backup and returns 0; when there
+        /// is none, leaves them as the caller passed them and returns non-zero.
         /// </summary>
         public virtual int GetWhatsappLastBackupInfo(string serialNum, ref long timestamp, ref long backupSize)
         {
-            return 0;
+            return NativeMethods.GetWhatsappLastBackupInfo(serialNum, ref timestamp, ref backupSize);
         }
 
         public virtual List<string> GetWhatsappFiles(string serialNum)
         {
-            throw new NotImplementedException();
+            return NativeMethods.GetWhatsappFiles(serialNum);
         }
 
     #region IDisposeable
