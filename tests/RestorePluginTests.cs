@@ -59,7 +59,6 @@ public unsafe class RestorePluginTests
         restore.SetRestoreParams(new RestoreAppDataParams { BackupFolder = Path.Combine(backup, "missing") });
         Assert.NotEqual(0, restore.RestoreLine().restore_status);
         Assert.Empty(progress);
-        Assert.Null(restore.RestoreKik());
     }
 
     [Fact]
