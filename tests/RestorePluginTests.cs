@@ -83,6 +83,10 @@ public unsafe class RestorePluginTests
         Assert.Equal(0, devices.InstallAndroidDeviceDriver());
         Assert.Equal(0, devices.KillAndroidDeviceDriverInstaller());
         devices.StopListenAndroidDevice();
+        states.Clear();
+        Assert.Equal(0, devices.StartAndroidDeviceAdbServer(true));
+        Assert.Equal(2, states.Count);
+        devices.StopListenAndroidDevice();
         Assert.Equal(0, devices.AdbKillOtherADB());
     }
 
