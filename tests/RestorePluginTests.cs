@@ -179,8 +179,8 @@ public unsafe class RestorePluginTests
         var order = new List<int>();
         Module1.RegisterModuleUninitializer((sender, e) => order.Add(1));
         Module1.RegisterModuleUninitializer((sender, e) => order.Add(2));
-        typeof(b.ModuleUninitializer).GetMethod("SingletonDomainUnload", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .Invoke(b.ModuleUninitializer._ModuleUninitializer, new object[] { null, EventArgs.Empty });
+        typeof(CrtImplementationDetails.ModuleUninitializer).GetMethod("SingletonDomainUnload", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer, new object[] { null, EventArgs.Empty });
         Assert.Equal(new[] { 2, 1 }, order);
     }
 

@@ -13,7 +13,7 @@ using System.Reflection;
 using System.Diagnostics.CodeAnalysis;
 using System.Security;
 using std;
-using b;
+using CrtImplementationDetails;
 
 internal partial class Module1 {
 

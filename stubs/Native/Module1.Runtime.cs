@@ -3,7 +3,7 @@
 using System;
 using System.Runtime.InteropServices;
 using std;
-using b;
+using CrtImplementationDetails;
 
 internal partial class Module1 {
     // The module's startup state.

@@ -1,4 +1,4 @@
-namespace b
+namespace CrtImplementationDetails
 {
 	/// <summary>
 	/// Names this module, so that its handle can be found through typeof(ThisModule).Module.
