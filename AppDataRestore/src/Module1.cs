@@ -31,16 +31,16 @@ internal partial class Module1 {
     /// The event's result is passed back to the native caller unchanged.
     /// </summary>
     internal static unsafe int AndroidDeviceListenCallback(sbyte* info, int info_len) { return AndroidDeviceManagerSingleton.Instance().RaiseAndroidDeviceListenEvent((sbyte*)(info), (int)(info_len)); }
-    internal static unsafe void ControlBlockTidy(ControlBlock40A* self) { fld((MapHeader*)(self)); }
-    internal static unsafe void ControlBlockPush(ControlBlock40A* self, Json.Value* _Val) { flc((MapHeader*)(self), (Json.Value*)(_Val)); }
-    internal static unsafe Json.Value* ControlBlockFront(ControlBlock40A* self) { return fle((MapHeader*)(self)); }
+    internal static unsafe void ControlBlockTidy(ControlBlock* self) { MapHeaderTidy((MapHeader*)(self)); }
+    internal static unsafe void ControlBlockPush(ControlBlock* self, Json.Value* _Val) { MapHeaderPush((MapHeader*)(self), (Json.Value*)(_Val)); }
+    internal static unsafe Json.Value* ControlBlockFront(ControlBlock* self) { return MapHeaderFront((MapHeader*)(self)); }
     internal static unsafe void ContainerRelease(ContainerBase* self) { ContainerFreeProxy((ContainerBase*)(self)); }
     internal static unsafe void NodeReleaseInit(NodeRelease* self, Iterator* _Al) { }
     internal static unsafe Iterator* IteratorRefGet(IteratorRef* self, Iterator* iterator) { return (iterator); }
-    internal static unsafe IteratorRef* IteratorRefAssign(IteratorRef* self, IteratorRef* _Right) { return fmg((IteratorRef*)(self), (IteratorRef*)(_Right)); }
+    internal static unsafe IteratorRef* IteratorRefAssign(IteratorRef* self, IteratorRef* _Right) { return IteratorRefCopy((IteratorRef*)(self), (IteratorRef*)(_Right)); }
     internal static unsafe void MapIteratorInit(MapIterator* self) { }
     internal static unsafe void MapIteratorBaseInit(MapIteratorBase* self) { }
-    internal static unsafe Json.Value* MapIteratorDereference(MapIterator* self) { return fml((MapIteratorBase*)(self)); }
+    internal static unsafe Json.Value* MapIteratorDereference(MapIterator* self) { return MapIteratorBaseDereference((MapIteratorBase*)(self)); }
     internal static unsafe NodeAllocator* ContainerGetAllocator(ContainerBase* self) { return (NodeAllocator*)(self); }
     internal static unsafe void ContainerInit(ContainerBase* self) { }
     /// <summary>
@@ -72,8 +72,8 @@ internal partial class Module1 {
     internal static unsafe AllocatorRef* AllocatorRefInit(AllocatorRef* self, NodeAllocator* allocator) { return self; }
     internal static unsafe Json.Value** ValuePointerForward(Json.Value** _Val) { return _Val; }
     internal static unsafe Json.Value* ValueAddress(Json.Value* _Ptr) { return _Ptr; }
-    internal static unsafe void ConstructValue(NodeAllocator* allocator, Json.Value* _Ptr, Json.Value* source) { enk((Json.Value*)(_Ptr), (Json.Value*)(source)); }
-    internal static unsafe void DestroyValue(NodeAllocator* allocator, Json.Value* _Ptr) { enl((Json.Value*)(_Ptr)); }
+    internal static unsafe void ConstructValue(NodeAllocator* allocator, Json.Value* _Ptr, Json.Value* source) { ValueCopy((Json.Value*)(_Ptr), (Json.Value*)(source)); }
+    internal static unsafe void DestroyValue(NodeAllocator* allocator, Json.Value* _Ptr) { ValueDestroy((Json.Value*)(_Ptr)); }
     internal static unsafe void IteratorVerify(Iterator* _Left, Iterator* _Right) { }
     internal static unsafe Allocator* AllocatorInit(Allocator* self, NodeAllocator* allocator) { return self; }
     /// <summary>
@@ -89,7 +89,7 @@ internal partial class Module1 {
     /// Bit 1 of flags asks for the memory to be freed after destruction. 40 bytes matches the size
     /// of Json.Value. Without that bit only the destructor runs, for values held in place.
     /// </summary>
-    internal static unsafe void* ValueScalarDeletingDestructor(Json.Value* self, uint flags) { enl((Json.Value*)(self)); if ((flags & 1) != 0) { delete((void*)(self), 40u); } return self; }
+    internal static unsafe void* ValueScalarDeletingDestructor(Json.Value* self, uint flags) { ValueDestroy((Json.Value*)(self)); if ((flags & 1) != 0) { delete((void*)(self), 40u); } return self; }
     internal static unsafe NodeAllocator* NodeAllocatorSelf(NodeAllocator* self) { return self; }
     internal static unsafe Iterator* IteratorSelf(Iterator* self) { return self; }
     [return: MarshalAs(UnmanagedType.U1)]
@@ -121,15 +121,15 @@ internal partial class Module1 {
     /// Ownership passes to the caller: the stored pointer is returned and the slot is zeroed, so
     /// the holder will not free it again.
     /// </summary>
-    internal static unsafe _Facet_base* FacetHolderRelease(ControlBlock8D* self) { _Facet_base* _Ptr = (_Facet_base*)(*(long*)self); *(long*)self = 0; return (_Facet_base*)(_Ptr); }
+    internal static unsafe _Facet_base* FacetHolderRelease(FacetHolder* self) { _Facet_base* _Ptr = (_Facet_base*)(*(long*)self); *(long*)self = 0; return (_Facet_base*)(_Ptr); }
     internal static unsafe _Facet_base** FacetArrayGet(FacetArray* self) { return (_Facet_base**)(self); }
     internal static unsafe FacetRef* FacetArrayRef(FacetArray* self) { return (FacetRef*)(self); }
-    internal static unsafe _Facet_base* FacetHolderGet(ControlBlock8D* self) { return (_Facet_base*)(*(long*)self); }
+    internal static unsafe _Facet_base* FacetHolderGet(FacetHolder* self) { return (_Facet_base*)(*(long*)self); }
     internal static unsafe _Facet_base** FacetArrayViewGet(FacetArrayView* self) { return (_Facet_base**)(self); }
     internal static unsafe FacetRef* FacetArrayViewRef(FacetArrayView* self) { return (FacetRef*)(self); }
     internal static unsafe _Facet_base** FacetArrayGetConst(FacetArray* self) { return (_Facet_base**)(self); }
     internal static unsafe _Facet_base** FacetArrayViewGetConst(FacetArrayView* self) { return (_Facet_base**)(self); }
-    internal static unsafe ControlBlock8D* FacetHolderInit(ControlBlock8D* self, _Facet_base* _Ptr) { *(long*)self = (long)(_Ptr); return self; }
+    internal static unsafe FacetHolder* FacetHolderInit(FacetHolder* self, _Facet_base* _Ptr) { *(long*)self = (long)(_Ptr); return self; }
     internal static unsafe FacetArray* FacetArrayInit(FacetArray* self, _Facet_base* _Ptr) { *(long*)self = (long)(_Ptr); return self; }
     internal static unsafe FacetArrayView* FacetArrayViewInit(FacetArrayView* self, _Zero_then_variadic_args_t tag, _Facet_base** facets) { *(long*)self = *(long*)facets; return self; }
     internal static unsafe _Facet_base** FacetPointerForward(_Facet_base** _Arg) { return _Arg; }
@@ -166,27 +166,27 @@ internal partial class Module1 {
 
     [SecuritySafeCritical]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool ShouldInitialize() { return (frg() && !(ddk)) || (frh() && !(ddq) && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized); }
+    internal static bool ShouldInitialize() { return (DefaultDomainHasPerProcess() && !(DefaultDomainInitializedPerProcess)) || (DefaultDomainHasNative() && !(DefaultDomainInitializedNative) && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized); }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool IsDllInitialized() { return ddi; }
+    internal static bool IsDllInitialized() { return DllInitialized; }
 
-    internal static void ResetProcessInitialized() { ddm = 0; }
+    internal static void ResetProcessInitialized() { ProcessInitialized = 0; }
 
-    internal static void ResetUninitialized() { ddd = 0; }
+    internal static void ResetUninitialized() { Uninitialized = 0; }
 
-    internal static void ResetNativeInitialized() { ddo = false; }
+    internal static void ResetNativeInitialized() { NativeInitialized = false; }
 
-    internal static void ResetNativeProgress() { ddp = Progress.NotStarted; }
+    internal static void ResetNativeProgress() { NativeProgress = Progress.NotStarted; }
 
-    internal static void ResetProcessProgress() { ddf = Progress.NotStarted; }
+    internal static void ResetProcessProgress() { ProcessProgress = Progress.NotStarted; }
 
-    internal static void ResetDomainProgress() { ddr = Progress.NotStarted; }
+    internal static void ResetDomainProgress() { DomainProgress = Progress.NotStarted; }
 
-    internal static void ResetVtablesProgress() { ddh = Progress.NotStarted; }
+    internal static void ResetVtablesProgress() { VtablesProgress = Progress.NotStarted; }
 
     [SecuritySafeCritical]
-    internal static unsafe void InitializeDefaultDomain(LanguageSupport* self) { SetHandleString((GcHandleHolder*)(self), "The C++ module failed to load while attempting to initialize the default appdomain.\n"); frk(); }
+    internal static unsafe void InitializeDefaultDomain(LanguageSupport* self) { SetHandleString((GcHandleHolder*)(self), "The C++ module failed to load while attempting to initialize the default appdomain.\n"); InitializeDefaultDomainPerProcess(); }
 
     [SecurityCritical]
     [DebuggerStepThrough]
@@ -197,17 +197,17 @@ internal partial class Module1 {
 
 
     [SecurityCritical]
-    internal static unsafe int DomainExitCallback(void* cookie) { _exit_callback(); ddk = false; if (ddn) { _cexit(); __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized; ddn = false; } ddq = false; return 0; }
+    internal static unsafe int DomainExitCallback(void* cookie) { _exit_callback(); DefaultDomainInitializedPerProcess = false; if (NativeRuntimeStarted) { _cexit(); __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized; NativeRuntimeStarted = false; } DefaultDomainInitializedNative = false; return 0; }
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
     [PrePrepareMethod]
-    internal static void OnDomainUnload(object sender, EventArgs e) { if (ddm != 0 && System.Threading.Interlocked.Exchange(ref ddd, 1) == 0) { bool flag = (System.Threading.Interlocked.Decrement(ref ddl)) == 0; RunAppExitCallback(); if (flag) { fsb(); } } }
+    internal static void OnDomainUnload(object sender, EventArgs e) { if (ProcessInitialized != 0 && System.Threading.Interlocked.Exchange(ref Uninitialized, 1) == 0) { bool flag = (System.Threading.Interlocked.Decrement(ref InitializedCount)) == 0; RunAppExitCallback(); if (flag) { UninitializeDefaultDomain(); } } }
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void Cleanup(LanguageSupport* self, Exception innerException) { try { bool flag = (System.Threading.Interlocked.Decrement(ref ddl)) == 0; RunAppExitCallback(); if (flag) { fsb(); } } catch (Exception exception) { ThrowNestedModuleLoadException(innerException, exception); } catch { ThrowNestedModuleLoadException(innerException, null); } }
+    internal static unsafe void Cleanup(LanguageSupport* self, Exception innerException) { try { bool flag = (System.Threading.Interlocked.Decrement(ref InitializedCount)) == 0; RunAppExitCallback(); if (flag) { UninitializeDefaultDomain(); } } catch (Exception exception) { ThrowNestedModuleLoadException(innerException, exception); } catch { ThrowNestedModuleLoadException(innerException, null); } }
 
     [SecurityCritical]
     internal static unsafe LanguageSupport* LanguageSupportInit(LanguageSupport* self) { AllocHandle((GcHandleHolder*)(self)); return self; }
@@ -218,7 +218,7 @@ internal partial class Module1 {
     [DebuggerStepThrough]
     [SecurityCritical]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static unsafe void Initialize(LanguageSupport* self) { bool flag = default(bool); RuntimeHelpers.PrepareConstrainedRegions(); try { SetHandleString((GcHandleHolder*)(self), "The C++ module failed to load.\n"); RuntimeHelpers.PrepareConstrainedRegions(); try { } finally { System.Threading.Interlocked.Increment(ref ddl); flag = true; } fry(self); } catch (Exception exception) { if (flag) { Cleanup(self, exception); } ThrowModuleLoadException(GetHandleString((GcHandleHolder*)(self)), exception); } catch { if (flag) { Cleanup(self, null); } ThrowModuleLoadException(GetHandleString((GcHandleHolder*)(self)), null); } }
+    internal static unsafe void Initialize(LanguageSupport* self) { bool flag = default(bool); RuntimeHelpers.PrepareConstrainedRegions(); try { SetHandleString((GcHandleHolder*)(self), "The C++ module failed to load.\n"); RuntimeHelpers.PrepareConstrainedRegions(); try { } finally { System.Threading.Interlocked.Increment(ref InitializedCount); flag = true; } InitializeCore(self); } catch (Exception exception) { if (flag) { Cleanup(self, exception); } ThrowModuleLoadException(GetHandleString((GcHandleHolder*)(self)), exception); } catch { if (flag) { Cleanup(self, null); } ThrowModuleLoadException(GetHandleString((GcHandleHolder*)(self)), null); } }
 
     [SecuritySafeCritical]
     internal static unsafe string GetHandleString(GcHandleHolder* self) { System.IntPtr intPtr = new System.IntPtr(*((long*)self)); System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)intPtr; return (string)(gCHandle.Target); }
@@ -240,32 +240,32 @@ internal partial class Module1 {
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe System.ValueType GetLockHandle() { if (dfr != 0) { System.IntPtr intPtr = new System.IntPtr(dfr); return (System.ValueType)(System.Runtime.InteropServices.GCHandle.FromIntPtr(intPtr)); } return null; }
+    internal static unsafe System.ValueType GetLockHandle() { if (_lock != 0) { System.IntPtr intPtr = new System.IntPtr(_lock); return (System.ValueType)(System.Runtime.InteropServices.GCHandle.FromIntPtr(intPtr)); } return null; }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void CreateLock(object value) { dfr = 0; fsn(value); }
+    internal static unsafe void CreateLock(object value) { _lock = 0; SetLockObject(value); }
 
     [SecurityCritical]
     [DebuggerStepThrough]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool IsLockCreated() { return fso() != null; }
+    internal static bool IsLockCreated() { return GetLockObject() != null; }
 
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal static void AddLockRef() { if (!IsLockCreated()) { CreateLock(new object()); dfs = 0; } dfs++; }
+    internal static void AddLockRef() { if (!IsLockCreated()) { CreateLock(new object()); _ref_count = 0; } _ref_count++; }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void RemoveLockRef() { dfs--; if (0 == dfs) fsp(); }
+    internal static void RemoveLockRef() { _ref_count--; if (0 == _ref_count) DestroyLock(); }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void EnterLock() { System.Threading.Monitor.Enter(fso()); }
+    internal static void EnterLock() { System.Threading.Monitor.Enter(GetLockObject()); }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void ExitLock() { System.Threading.Monitor.Exit(fso()); }
+    internal static void ExitLock() { System.Threading.Monitor.Exit(GetLockObject()); }
 
     [SecurityCritical]
     [DebuggerStepThrough]
@@ -288,7 +288,7 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe int _initatexit_m() { const bool locked = true; int status_code = 0; unchecked { if (AddRefAndCheckLock() == locked) { System.IntPtr hglobalNew = System.Runtime.InteropServices.Marshal.AllocHGlobal(256); dfp = (delegate*<void>*)(EncodePointer(hglobalNew.ToPointer())); dft = dfp; dfq = 32; status_code = (1); } } return status_code; }
+    internal static unsafe int _initatexit_m() { const bool locked = true; int status_code = 0; unchecked { if (AddRefAndCheckLock() == locked) { System.IntPtr hglobalNew = System.Runtime.InteropServices.Marshal.AllocHGlobal(256); __onexitbegin_m = (delegate*<void>*)(EncodePointer(hglobalNew.ToPointer())); __onexitend_m = __onexitbegin_m; __exit_list_size = 32; status_code = (1); } } return status_code; }
 
     [DebuggerStepThrough]
     [SecurityCritical]
@@ -296,18 +296,18 @@ internal partial class Module1 {
 
     /// <summary>
     /// The first 8 bytes of each node hold the next link. The head is advanced before the old node
-    /// is destroyed and freed, so the walk never reads freed memory. The loop ends with dgt set to
+    /// is destroyed and freed, so the walk never reads freed memory. The loop ends with _Fac_head set to
     /// null.
     /// </summary>
-    internal static unsafe void TidyFacetRegistry(_Fac_tidy_reg_t* self) { if (dgt != null) do { _Fac_node* node = dgt; dgt = (_Fac_node*)(*(long*)dgt); fta((_Fac_node*)(node)); delete((void*)(node), 16u); } while (dgt != null); }
+    internal static unsafe void TidyFacetRegistry(_Fac_tidy_reg_t* self) { if (_Fac_head != null) do { _Fac_node* node = _Fac_head; _Fac_head = (_Fac_node*)(*(long*)_Fac_head); FacetNodeDestroy((_Fac_node*)(node)); delete((void*)(node), 16u); } while (_Fac_head != null); }
 
     /// <summary>
     /// The node is always destroyed. It is freed with its 16-byte size only when bit 1 of flags is
     /// set.
     /// </summary>
-    internal static unsafe void* FacetNodeDeletingDestructor(_Fac_node* self, uint flags) { fta((_Fac_node*)(self)); if ((flags & 1) != 0) { delete((void*)(self), 16u); } return self; }
+    internal static unsafe void* FacetNodeDeletingDestructor(_Fac_node* self, uint flags) { FacetNodeDestroy((_Fac_node*)(self)); if ((flags & 1) != 0) { delete((void*)(self), 16u); } return self; }
 
-    internal static unsafe void RegisterExitCallback() { _atexit_m((delegate* <void>)(&fte)); }
+    internal static unsafe void RegisterExitCallback() { _atexit_m((delegate* <void>)(&TidyFacetsAtExit)); }
     [DebuggerStepThrough]
     internal static ModuleHandle GetThisModuleHandle() { return typeof(ThisModule).Module.ModuleHandle; }
 
@@ -349,10 +349,10 @@ namespace Json {
     internal struct Value {
 
         [System.Runtime.CompilerServices.SpecialName]
-        public static unsafe void CopyFrom(Value* destination, Value* source) { Module1.enk((Json.Value*)(destination), (Json.Value*)(source)); }
+        public static unsafe void CopyFrom(Value* destination, Value* source) { Module1.ValueCopy((Json.Value*)(destination), (Json.Value*)(source)); }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public static unsafe void Destroy(Value* value) { Module1.enl((Json.Value*)(value)); }
+        public static unsafe void Destroy(Value* value) { Module1.ValueDestroy((Json.Value*)(value)); }
 
         [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
         [NativeCppClass]

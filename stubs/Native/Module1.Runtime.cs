@@ -7,32 +7,32 @@ using CrtImplementationDetails;
 
 internal partial class Module1 {
     // The module's startup state.
-    internal static bool ddk, ddq, ddi, ddo, ddn;
-    internal static int ddm, ddd, ddl;
-    internal static Progress ddp, ddf, ddr, ddh;
+    internal static bool DefaultDomainInitializedPerProcess, DefaultDomainInitializedNative, DllInitialized, NativeInitialized, NativeRuntimeStarted;
+    internal static int ProcessInitialized, Uninitialized, InitializedCount;
+    internal static Progress NativeProgress, ProcessProgress, DomainProgress, VtablesProgress;
     internal static __scrt_native_startup_state __scrt_current_native_startup_state;
     // No native DllMain call is under way in a managed process.
     internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
 
-    internal static bool frg() { return AppDomain.CurrentDomain.IsDefaultAppDomain(); }
-    internal static bool frh() { return __scrt_is_safe_for_managed_code(); }
-    internal static unsafe void frk() { DefaultDomainCallback(null); ddk = true; }
-    internal static unsafe void fry(LanguageSupport* self) { if (ShouldInitialize()) { InitializeDefaultDomain(self); } InitializeUninitializer(self); ddm = 1; ddi = true; }
-    internal static void fsb() { _exit_callback(); }
+    internal static bool DefaultDomainHasPerProcess() { return AppDomain.CurrentDomain.IsDefaultAppDomain(); }
+    internal static bool DefaultDomainHasNative() { return __scrt_is_safe_for_managed_code(); }
+    internal static unsafe void InitializeDefaultDomainPerProcess() { DefaultDomainCallback(null); DefaultDomainInitializedPerProcess = true; }
+    internal static unsafe void InitializeCore(LanguageSupport* self) { if (ShouldInitialize()) { InitializeDefaultDomain(self); } InitializeUninitializer(self); ProcessInitialized = 1; DllInitialized = true; }
+    internal static void UninitializeDefaultDomain() { _exit_callback(); }
 
-    // The lock: a GCHandle to the lock object (dfr) and its reference count (dfs).
-    internal static long dfr;
-    internal static int dfs;
-    internal static void fsn(object value) { dfr = (long)GCHandle.ToIntPtr(GCHandle.Alloc(value)); }
-    internal static object fso() { return dfr == 0 ? null : GCHandle.FromIntPtr(new IntPtr(dfr)).Target; }
-    internal static void fsp() { GCHandle.FromIntPtr(new IntPtr(dfr)).Free(); dfr = 0; }
+    // The lock: a GCHandle to the lock object (_lock) and its reference count (_ref_count).
+    internal static long _lock;
+    internal static int _ref_count;
+    internal static void SetLockObject(object value) { _lock = (long)GCHandle.ToIntPtr(GCHandle.Alloc(value)); }
+    internal static object GetLockObject() { return _lock == 0 ? null : GCHandle.FromIntPtr(new IntPtr(_lock)).Target; }
+    internal static void DestroyLock() { GCHandle.FromIntPtr(new IntPtr(_lock)).Free(); _lock = 0; }
 
-    // The at-exit lists of the module (dfp..dft) and of the domain, each of a fixed capacity.
-    internal static unsafe delegate*<void>* dfp, dft, __onexitbegin_app_domain, __onexitend_app_domain;
-    internal static int dfq, __exit_list_size_app_domain;
+    // The at-exit lists of the module and of the domain, each of a fixed capacity.
+    internal static unsafe delegate*<void>* __onexitbegin_m, __onexitend_m, __onexitbegin_app_domain, __onexitend_app_domain;
+    internal static int __exit_list_size, __exit_list_size_app_domain;
     internal static unsafe void* EncodePointer(void* ptr) { return ptr; }
-    internal static unsafe int _atexit_m(delegate*<void> function) { if (dfp == null) { _initatexit_m(); } if (dft - dfp >= dfq) { return -1; } *dft++ = function; return 0; }
-    internal static unsafe void _exit_callback() { RunExitList(ref dfp, ref dft); }
+    internal static unsafe int _atexit_m(delegate*<void> function) { if (__onexitbegin_m == null) { _initatexit_m(); } if (__onexitend_m - __onexitbegin_m >= __exit_list_size) { return -1; } *__onexitend_m++ = function; return 0; }
+    internal static unsafe void _exit_callback() { RunExitList(ref __onexitbegin_m, ref __onexitend_m); }
     internal static unsafe void _app_exit_callback() { RunExitList(ref __onexitbegin_app_domain, ref __onexitend_app_domain); }
     /// <summary>
     /// Runs the functions newest first, then frees the list.
@@ -54,21 +54,21 @@ internal partial class Module1 {
     internal static unsafe void __ExceptionPtrDestroy(void* value) { new Span<byte>(value, 16).Clear(); }
 
     // Json.Value: 40 bytes, copied and cleared as a whole.
-    internal static unsafe void enk(Json.Value* destination, Json.Value* source) { memmove(destination, source, 40); }
-    internal static unsafe void enl(Json.Value* value) { new Span<byte>(value, 40).Clear(); }
+    internal static unsafe void ValueCopy(Json.Value* destination, Json.Value* source) { memmove(destination, source, 40); }
+    internal static unsafe void ValueDestroy(Json.Value* value) { new Span<byte>(value, 40).Clear(); }
 
-    // The queue of Json.Value behind ControlBlock40A: its array, count and capacity.
-    internal static unsafe void flc(MapHeader* self, Json.Value* value) { long* header = (long*)self; if (header[1] == header[2]) { header[2] = header[2] * 2 + 1; header[0] = (long)Marshal.ReAllocHGlobal((IntPtr)header[0], (IntPtr)(header[2] * 40)); } enk((Json.Value*)header[0] + header[1]++, value); }
-    internal static unsafe Json.Value* fle(MapHeader* self) { return (Json.Value*)((long*)self)[0]; }
-    internal static unsafe void fld(MapHeader* self) { long* header = (long*)self; for (long i = 0; i < header[1]; i++) { enl((Json.Value*)header[0] + i); } Marshal.FreeHGlobal((IntPtr)header[0]); header[0] = header[1] = header[2] = 0; }
+    // The queue of Json.Value behind ControlBlock: its array, count and capacity.
+    internal static unsafe void MapHeaderPush(MapHeader* self, Json.Value* value) { long* header = (long*)self; if (header[1] == header[2]) { header[2] = header[2] * 2 + 1; header[0] = (long)Marshal.ReAllocHGlobal((IntPtr)header[0], (IntPtr)(header[2] * 40)); } ValueCopy((Json.Value*)header[0] + header[1]++, value); }
+    internal static unsafe Json.Value* MapHeaderFront(MapHeader* self) { return (Json.Value*)((long*)self)[0]; }
+    internal static unsafe void MapHeaderTidy(MapHeader* self) { long* header = (long*)self; for (long i = 0; i < header[1]; i++) { ValueDestroy((Json.Value*)header[0] + i); } Marshal.FreeHGlobal((IntPtr)header[0]); header[0] = header[1] = header[2] = 0; }
 
-    internal static unsafe IteratorRef* fmg(IteratorRef* self, IteratorRef* right) { *(long*)self = *(long*)right; return self; }
-    internal static unsafe Json.Value* fml(MapIteratorBase* self) { return (Json.Value*)(*(long*)self); }
+    internal static unsafe IteratorRef* IteratorRefCopy(IteratorRef* self, IteratorRef* right) { *(long*)self = *(long*)right; return self; }
+    internal static unsafe Json.Value* MapIteratorBaseDereference(MapIteratorBase* self) { return (Json.Value*)(*(long*)self); }
 
     // The facet registry: a list of 16-byte nodes, each the next link and the facet it holds.
-    internal static unsafe _Fac_node* dgt;
-    internal static unsafe void fta(_Fac_node* node) { void* facet = (void*)((long*)node)[1]; if (facet != null) { delete(facet, 8); } ((long*)node)[1] = 0; }
-    internal static unsafe void fte() { TidyFacetRegistry(null); }
+    internal static unsafe _Fac_node* _Fac_head;
+    internal static unsafe void FacetNodeDestroy(_Fac_node* node) { void* facet = (void*)((long*)node)[1]; if (facet != null) { delete(facet, 8); } ((long*)node)[1] = 0; }
+    internal static unsafe void TidyFacetsAtExit() { TidyFacetRegistry(null); }
 
     /// <summary>
     /// Stops the backup analysis that the engine is running.

@@ -10,9 +10,9 @@ internal enum __scrt_native_startup_state { uninitialized }
 namespace std {
     [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct ContainerBase { private long _data; }
     [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct _Container_proxy { private long _data; }
-    [StructLayout(LayoutKind.Sequential, Size = 40)] [NativeCppClass] internal struct ControlBlock40A { private long _data; }
+    [StructLayout(LayoutKind.Sequential, Size = 40)] [NativeCppClass] internal struct ControlBlock { private long _data; }
     [StructLayout(LayoutKind.Sequential, Size = 40)] [NativeCppClass] internal struct MapHeader { private long _data; }
-    [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct ControlBlock8D { private long _data; }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct FacetHolder { private long _data; }
     [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct Iterator { private long _data; }
     [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct IteratorRef { private long _data; }
     [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct MapIterator { private long _data; }
