@@ -21,23 +21,23 @@ internal partial class Module1 {
     /// Nothing is forwarded when no managed handler is attached. The text is decoded as UTF-8 (code
     /// page 65001), and 0 is always returned to the engine.
     /// </summary>
-    internal static unsafe int ScanCallbackFuction(TSDataPackageCallbackType type, sbyte* info, uint info_len) { AndroidBackupAnalysisImpl cs = AndroidBackupAnalysisImpl.Instance(); { if (((MulticastDelegate)(cs.ScanCallback)) != (null)) { cs.ScanCallback((TSDataPackageCallbackType)(type), StringConverter.ToCSharpString((sbyte*)(info), 65001), (int)(info_len)); } } return 0; }
+    internal static unsafe int ScanCallbackFuction(TSDataPackageCallbackType type, sbyte* info, uint info_len) { AndroidBackupAnalysisImpl cs = AndroidBackupAnalysisImpl.Instance(); if (cs.ScanCallback != null) { cs.ScanCallback(type, StringConverter.ToCSharpString(info, 65001), (int)info_len); } return 0; }
     /// <summary>
     /// _N counts 16-bit chars, so the byte count is _N × 2. For example, 5 chars move 10 bytes.
     /// memmove allows the ranges to overlap.
     /// </summary>
-    internal static unsafe char* wmemmove(char* _S1, char* _S2, ulong _N) { return (char*)(memmove((void*)(_S1), (void*)(_S2), (_N) * 2)); }
+    internal static unsafe char* wmemmove(char* _S1, char* _S2, ulong _N) { return (char*)memmove(_S1, _S2, _N * 2); }
     /// <summary>
     /// The event's result is passed back to the native caller unchanged.
     /// </summary>
-    internal static unsafe int AndroidDeviceListenCallback(sbyte* info, int info_len) { return AndroidDeviceManagerSingleton.Instance().RaiseAndroidDeviceListenEvent((sbyte*)(info), (int)(info_len)); }
+    internal static unsafe int AndroidDeviceListenCallback(sbyte* info, int info_len) { return AndroidDeviceManagerSingleton.Instance().RaiseAndroidDeviceListenEvent(info, info_len); }
     internal static unsafe void ControlBlockTidy(ControlBlock* self) { MapHeaderTidy((MapHeader*)(self)); }
-    internal static unsafe void ControlBlockPush(ControlBlock* self, Json.Value* _Val) { MapHeaderPush((MapHeader*)(self), (Json.Value*)(_Val)); }
+    internal static unsafe void ControlBlockPush(ControlBlock* self, Json.Value* _Val) { MapHeaderPush((MapHeader*)(self), _Val); }
     internal static unsafe Json.Value* ControlBlockFront(ControlBlock* self) { return MapHeaderFront((MapHeader*)(self)); }
-    internal static unsafe void ContainerRelease(ContainerBase* self) { ContainerFreeProxy((ContainerBase*)(self)); }
+    internal static unsafe void ContainerRelease(ContainerBase* self) { ContainerFreeProxy(self); }
     internal static unsafe void NodeReleaseInit(NodeRelease* self, Iterator* _Al) { }
     internal static unsafe Iterator* IteratorRefGet(IteratorRef* self, Iterator* iterator) { return (iterator); }
-    internal static unsafe IteratorRef* IteratorRefAssign(IteratorRef* self, IteratorRef* _Right) { return IteratorRefCopy((IteratorRef*)(self), (IteratorRef*)(_Right)); }
+    internal static unsafe IteratorRef* IteratorRefAssign(IteratorRef* self, IteratorRef* _Right) { return IteratorRefCopy(self, _Right); }
     internal static unsafe void MapIteratorInit(MapIterator* self) { }
     internal static unsafe void MapIteratorBaseInit(MapIteratorBase* self) { }
     internal static unsafe Json.Value* MapIteratorDereference(MapIterator* self) { return MapIteratorBaseDereference((MapIteratorBase*)(self)); }
@@ -51,7 +51,7 @@ internal partial class Module1 {
     /// <summary>
     /// _Count is a count of chars, moved as _Count × 2 bytes with overlap allowed.
     /// </summary>
-    internal static unsafe char* CharMove(char* _First1, char* _First2, ulong _Count) { return (char*)(memmove((void*)(_First1), (void*)(_First2), (_Count) * 2)); }
+    internal static unsafe char* CharMove(char* _First1, char* _First2, ulong _Count) { return (char*)memmove(_First1, _First2, _Count * 2); }
     internal static unsafe NodeAllocator* NodePointerGetAllocator(NodePointer* self) { return (NodeAllocator*)(self); }
     internal static unsafe BlockBase* ContainerGetBlock(ContainerBase* self) { return (BlockBase*)(self); }
     internal static unsafe BlockBase* ContainerGetBlockConst(ContainerBase* self) { return (BlockBase*)(self); }
@@ -72,56 +72,56 @@ internal partial class Module1 {
     internal static unsafe AllocatorRef* AllocatorRefInit(AllocatorRef* self, NodeAllocator* allocator) { return self; }
     internal static unsafe Json.Value** ValuePointerForward(Json.Value** _Val) { return _Val; }
     internal static unsafe Json.Value* ValueAddress(Json.Value* _Ptr) { return _Ptr; }
-    internal static unsafe void ConstructValue(NodeAllocator* allocator, Json.Value* _Ptr, Json.Value* source) { ValueCopy((Json.Value*)(_Ptr), (Json.Value*)(source)); }
-    internal static unsafe void DestroyValue(NodeAllocator* allocator, Json.Value* _Ptr) { ValueDestroy((Json.Value*)(_Ptr)); }
+    internal static unsafe void ConstructValue(NodeAllocator* allocator, Json.Value* _Ptr, Json.Value* source) { ValueCopy(_Ptr, source); }
+    internal static unsafe void DestroyValue(NodeAllocator* allocator, Json.Value* _Ptr) { ValueDestroy(_Ptr); }
     internal static unsafe void IteratorVerify(Iterator* _Left, Iterator* _Right) { }
     internal static unsafe Allocator* AllocatorInit(Allocator* self, NodeAllocator* allocator) { return self; }
     /// <summary>
     /// The byte difference between two pointer slots is shifted right by 3, which gives a count of
     /// 8-byte pointers. For example, 24 bytes apart gives 3 elements.
     /// </summary>
-    internal static unsafe long ValuePointerDistance(Json.Value*** _First, Json.Value*** _Last) { return ((long)(*(long*)_Last - (long)*(long*)_First)) >> 3; }
+    internal static unsafe long ValuePointerDistance(Json.Value*** _First, Json.Value*** _Last) { return (*(long*)_Last - *(long*)_First) >> 3; }
     internal static unsafe void DestroyValueRange(Json.Value** _First, Json.Value** _Last, AllocatorRef* _Al) { }
-    internal static unsafe BlockBase* BlockForward(BlockBase* _Val) { return (BlockBase*)(_Val); }
-    internal static unsafe Pair* PairForward(Pair* _Val) { return (Pair*)(_Val); }
+    internal static unsafe BlockBase* BlockForward(BlockBase* _Val) { return _Val; }
+    internal static unsafe Pair* PairForward(Pair* _Val) { return _Val; }
     internal static unsafe Iterator* IteratorForward(Iterator* _Arg) { return _Arg; }
     /// <summary>
     /// Bit 1 of flags asks for the memory to be freed after destruction. 40 bytes matches the size
     /// of Json.Value. Without that bit only the destructor runs, for values held in place.
     /// </summary>
-    internal static unsafe void* ValueScalarDeletingDestructor(Json.Value* self, uint flags) { ValueDestroy((Json.Value*)(self)); if ((flags & 1) != 0) { delete((void*)(self), 40u); } return self; }
+    internal static unsafe void* ValueScalarDeletingDestructor(Json.Value* self, uint flags) { ValueDestroy(self); if ((flags & 1) != 0) { delete(self, 40u); } return self; }
     internal static unsafe NodeAllocator* NodeAllocatorSelf(NodeAllocator* self) { return self; }
     internal static unsafe Iterator* IteratorSelf(Iterator* self) { return self; }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool CharEquals(char* _Left, char* _Right) { return (*((ushort*)(_Left))) == (*((ushort*)(_Right))); }
+    internal static unsafe bool CharEquals(char* _Left, char* _Right) { return *_Left == *_Right; }
     internal static unsafe void IteratorVerify(Iterator* _Left, Iterator* _Right, AllocatorTag tag) { }
     internal static unsafe Iterator* IteratorMove(Iterator* _Arg) { return _Arg; }
     internal static unsafe Json.Value** ValuePointerUnfancy(Json.Value** _Ptr) { return _Ptr; }
     /// <summary>
     /// This is the same element count as the two-argument overload: the byte distance divided by 8.
     /// </summary>
-    internal static unsafe long ValuePointerDistance(Json.Value*** _First, Json.Value*** _Last, random_access_iterator_tag tag) { return ((long)(*(long*)_Last - (long)*(long*)_First)) >> 3; }
+    internal static unsafe long ValuePointerDistance(Json.Value*** _First, Json.Value*** _Last, random_access_iterator_tag tag) { return (*(long*)_Last - *(long*)_First) >> 3; }
     internal static unsafe Json.Value** ValuePointerRewrap(Json.Value** _Src, long offset) { return _Src; }
     internal static unsafe _Really_trivial_ptr_iterator_tag* TrivialTagInit(_Really_trivial_ptr_iterator_tag* self, Json.Value*** first, Json.Value*** last) { return self; }
     internal static unsafe void ValuePointerSeek(Json.Value*** _It, Json.Value** _UIt) { *(long*)_It = (long)(_UIt); }
     internal static unsafe void DestroyValueRange(Json.Value** first, Json.Value** last, AllocatorRef* allocator, AllocatorTag tag) { }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ReadByte(sbyte* _Byte, _iobuf* _File) { int _Ch = (fgetc(_File)); if (_Ch == -1) { return false; } *_Byte = (sbyte)(_Ch); return true; }
+    internal static unsafe bool ReadByte(sbyte* _Byte, _iobuf* _File) { int _Ch = fgetc(_File); if (_Ch == -1) { return false; } *_Byte = (sbyte)(_Ch); return true; }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool WriteByte(sbyte _Byte, _iobuf* _File) { return fputc((sbyte)(_Byte), _File) != -1; }
+    internal static unsafe bool WriteByte(sbyte _Byte, _iobuf* _File) { return fputc(_Byte, _File) != -1; }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnreadByte(sbyte* _Byte, _iobuf* _File) { return ungetc((byte)(*_Byte), _File) != -1; }
     /// <summary>
     /// Progress is decoded by the restore singleton. The engine always receives 0.
     /// </summary>
-    internal static unsafe int TSProgressCallBackImpl(TSRestoreProgressType progress_type, sbyte* info, int info_size) { AppDataRestoreSingleton.Instance().DecodeProgressInfo((TSRestoreProgressType)(progress_type), (sbyte*)(info), (int)(info_size)); return 0; }
+    internal static unsafe int TSProgressCallBackImpl(TSRestoreProgressType progress_type, sbyte* info, int info_size) { AppDataRestoreSingleton.Instance().DecodeProgressInfo(progress_type, info, info_size); return 0; }
     internal static unsafe sbyte* StringHolderData(StringHolder* self) { return (sbyte*)(*(long*)self); }
     internal static unsafe Facet* FacetForward(Facet* _Val) { return _Val; }
     /// <summary>
     /// Ownership passes to the caller: the stored pointer is returned and the slot is zeroed, so
     /// the holder will not free it again.
     /// </summary>
-    internal static unsafe _Facet_base* FacetHolderRelease(FacetHolder* self) { _Facet_base* _Ptr = (_Facet_base*)(*(long*)self); *(long*)self = 0; return (_Facet_base*)(_Ptr); }
+    internal static unsafe _Facet_base* FacetHolderRelease(FacetHolder* self) { _Facet_base* _Ptr = (_Facet_base*)(*(long*)self); *(long*)self = 0; return _Ptr; }
     internal static unsafe _Facet_base** FacetArrayGet(FacetArray* self) { return (_Facet_base**)(self); }
     internal static unsafe FacetRef* FacetArrayRef(FacetArray* self) { return (FacetRef*)(self); }
     internal static unsafe _Facet_base* FacetHolderGet(FacetHolder* self) { return (_Facet_base*)(*(long*)self); }
@@ -138,13 +138,13 @@ internal partial class Module1 {
     /// This mirrors the other scan callback, but routes to DataRecoveryApi. It also always returns
     /// 0.
     /// </summary>
-    internal static unsafe int ScanCallbackFuction(CallbackTypeExtend type, sbyte* info, int info_len) { DataRecoveryApi.DataRecoveryApi cs = DataRecoveryApi.DataRecoveryApi.Instance(); { if (((MulticastDelegate)(cs.ScanCallback)) != (null)) { cs.ScanCallback((CallbackTypeExtend)(type), StringConverter.ToCSharpString((sbyte*)(info), 65001), (int)(info_len)); } } return 0; }
+    internal static unsafe int ScanCallbackFuction(CallbackTypeExtend type, sbyte* info, int info_len) { DataRecoveryApi.DataRecoveryApi cs = DataRecoveryApi.DataRecoveryApi.Instance(); if (cs.ScanCallback != null) { cs.ScanCallback(type, StringConverter.ToCSharpString(info, 65001), info_len); } return 0; }
     /// <summary>
     /// The exit flag is cleared before CreateDBInfo, so parsing counts as running while the
     /// database info is built. FILE_PARSE_FINISHED sets it again. All other callback types are
     /// ignored.
     /// </summary>
-    internal static unsafe int CallbackFuction_fun(CallbackTypeExtend type, sbyte* info, int info_len) { switch (type) { case CallbackTypeExtend.BACKUP_FILE_PATH: { PackageDataAnalysisSingleton.Instance().SetExitFlag(false); PackageDataAnalysisSingleton.Instance().CreateDBInfo((sbyte*)(info), (int)(info_len)); break; } case CallbackTypeExtend.FILE_PARSE_FINISHED: { PackageDataAnalysisSingleton.Instance().SetExitFlag(true); break; } } return 0; }
+    internal static unsafe int CallbackFuction_fun(CallbackTypeExtend type, sbyte* info, int info_len) { switch (type) { case CallbackTypeExtend.BACKUP_FILE_PATH: { PackageDataAnalysisSingleton.Instance().SetExitFlag(false); PackageDataAnalysisSingleton.Instance().CreateDBInfo(info, info_len); break; } case CallbackTypeExtend.FILE_PARSE_FINISHED: { PackageDataAnalysisSingleton.Instance().SetExitFlag(true); break; } } return 0; }
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
@@ -240,7 +240,7 @@ internal partial class Module1 {
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe System.ValueType GetLockHandle() { if (_lock != 0) { System.IntPtr intPtr = new System.IntPtr(_lock); return (System.ValueType)(System.Runtime.InteropServices.GCHandle.FromIntPtr(intPtr)); } return null; }
+    internal static unsafe System.ValueType GetLockHandle() { if (_lock != 0) { System.IntPtr intPtr = new System.IntPtr(_lock); return System.Runtime.InteropServices.GCHandle.FromIntPtr(intPtr); } return null; }
 
     [DebuggerStepThrough]
     [SecurityCritical]
@@ -292,22 +292,22 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe int _initatexit_app_domain() { const bool locked = true; unchecked { if (AddRefAndCheckLock() == locked) { System.IntPtr newPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(256); __onexitbegin_app_domain = (delegate*<void>*)(EncodePointer(newPtr.ToPointer())); __onexitend_app_domain = (delegate*<void>*)(__onexitbegin_app_domain); __exit_list_size_app_domain = 32; } } return (1); }
+    internal static unsafe int _initatexit_app_domain() { const bool locked = true; unchecked { if (AddRefAndCheckLock() == locked) { System.IntPtr newPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(256); __onexitbegin_app_domain = (delegate*<void>*)(EncodePointer(newPtr.ToPointer())); __onexitend_app_domain = __onexitbegin_app_domain; __exit_list_size_app_domain = 32; } } return (1); }
 
     /// <summary>
     /// The first 8 bytes of each node hold the next link. The head is advanced before the old node
     /// is destroyed and freed, so the walk never reads freed memory. The loop ends with _Fac_head set to
     /// null.
     /// </summary>
-    internal static unsafe void TidyFacetRegistry(_Fac_tidy_reg_t* self) { if (_Fac_head != null) do { _Fac_node* node = _Fac_head; _Fac_head = (_Fac_node*)(*(long*)_Fac_head); FacetNodeDestroy((_Fac_node*)(node)); delete((void*)(node), 16u); } while (_Fac_head != null); }
+    internal static unsafe void TidyFacetRegistry(_Fac_tidy_reg_t* self) { if (_Fac_head != null) do { _Fac_node* node = _Fac_head; _Fac_head = (_Fac_node*)(*(long*)_Fac_head); FacetNodeDestroy(node); delete(node, 16u); } while (_Fac_head != null); }
 
     /// <summary>
     /// The node is always destroyed. It is freed with its 16-byte size only when bit 1 of flags is
     /// set.
     /// </summary>
-    internal static unsafe void* FacetNodeDeletingDestructor(_Fac_node* self, uint flags) { FacetNodeDestroy((_Fac_node*)(self)); if ((flags & 1) != 0) { delete((void*)(self), 16u); } return self; }
+    internal static unsafe void* FacetNodeDeletingDestructor(_Fac_node* self, uint flags) { FacetNodeDestroy(self); if ((flags & 1) != 0) { delete(self, 16u); } return self; }
 
-    internal static unsafe void RegisterExitCallback() { _atexit_m((delegate* <void>)(&TidyFacetsAtExit)); }
+    internal static unsafe void RegisterExitCallback() { _atexit_m(&TidyFacetsAtExit); }
     [DebuggerStepThrough]
     internal static ModuleHandle GetThisModuleHandle() { return typeof(ThisModule).Module.ModuleHandle; }
 
@@ -324,10 +324,10 @@ namespace std {
     internal struct exception_ptr {
 
         [System.Runtime.CompilerServices.SpecialName]
-        public static unsafe void Copy(exception_ptr* destination, exception_ptr* source) { Module1.__ExceptionPtrCopy((void*)(destination), (void*)(source)); }
+        public static unsafe void Copy(exception_ptr* destination, exception_ptr* source) { Module1.__ExceptionPtrCopy(destination, source); }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public static unsafe void Destroy(exception_ptr* value) { Module1.__ExceptionPtrDestroy((void*)(value)); }
+        public static unsafe void Destroy(exception_ptr* value) { Module1.__ExceptionPtrDestroy(value); }
 
         private long _data;
 
@@ -349,10 +349,10 @@ namespace Json {
     internal struct Value {
 
         [System.Runtime.CompilerServices.SpecialName]
-        public static unsafe void CopyFrom(Value* destination, Value* source) { Module1.ValueCopy((Json.Value*)(destination), (Json.Value*)(source)); }
+        public static unsafe void CopyFrom(Value* destination, Value* source) { Module1.ValueCopy(destination, source); }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public static unsafe void Destroy(Value* value) { Module1.ValueDestroy((Json.Value*)(value)); }
+        public static unsafe void Destroy(Value* value) { Module1.ValueDestroy(value); }
 
         [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
         [NativeCppClass]
