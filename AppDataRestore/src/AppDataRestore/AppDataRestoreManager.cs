@@ -80,9 +80,7 @@ namespace AppDataRestore
 
         public virtual int InstallAndroidDeviceDriver()
         {
-            int nRet = NativeMethods.InstallAndroidDriver();
-
-            return nRet;
+            return NativeMethods.InstallAndroidDriver();
         }
 
         /// <summary>
@@ -97,8 +95,7 @@ namespace AppDataRestore
        // 启动Android Adb Server，内部实现
         public virtual int StartAndroidDeviceAdbServer(bool KillOtherAdb)
         {
-            int nRet = NativeMethods.StartAdbServer(KillOtherAdb);
-            return nRet;
+            return NativeMethods.StartAdbServer(KillOtherAdb);
         }
 
         /// <summary>
