@@ -28,11 +28,11 @@ namespace AppDataRestore
         /// Raises the event only when a handler is attached. The field is read twice, so a handler
         /// removed between the check and the call on another thread can leave it null.
         /// </summary>
-        protected virtual void raise_AndroidDeviceBackupAndRestoreBaseEvent(object value0, AndroidDeviceBackupAndRestoreBaseMessage value1)
+        protected virtual void raise_AndroidDeviceBackupAndRestoreBaseEvent(object sender, AndroidDeviceBackupAndRestoreBaseMessage e)
         {
             if (AndroidDeviceBackupAndRestoreBaseEvent != null)
             {
-                AndroidDeviceBackupAndRestoreBaseEvent(value0, value1);
+                AndroidDeviceBackupAndRestoreBaseEvent(sender, e);
             }
         }
 

@@ -56,29 +56,29 @@ namespace AppDataRestore
     public partial class iOSAppDataRestore : AppDataRestoreSingleton, IAppDataRestore, IDisposable
     {
         public virtual event RestoreProgressStartEvent RestoreProgressEvent_Start;
-        protected virtual void raise_RestoreProgressEvent_Start(object value0, RestoreProgressMessageEventArgs value1)
+        protected virtual void raise_RestoreProgressEvent_Start(object sender, RestoreProgressMessageEventArgs e)
         {
             if (RestoreProgressEvent_Start != null)
             {
-                RestoreProgressEvent_Start(value0, value1);
+                RestoreProgressEvent_Start(sender, e);
             }
         }
 
         public virtual event RestoreProgressChangedEvent RestoreProgressEvent_Changed;
-        protected virtual void raise_RestoreProgressEvent_Changed(object value0, RestoreProgressMessageEventArgs value1)
+        protected virtual void raise_RestoreProgressEvent_Changed(object sender, RestoreProgressMessageEventArgs e)
         {
             if (RestoreProgressEvent_Changed != null)
             {
-                RestoreProgressEvent_Changed(value0, value1);
+                RestoreProgressEvent_Changed(sender, e);
             }
         }
 
         public virtual event RestoreProgressEndEvent RestoreProgressEvent_End;
-        protected virtual void raise_RestoreProgressEvent_End(object value0, RestoreProgressMessageEventArgs value1)
+        protected virtual void raise_RestoreProgressEvent_End(object sender, RestoreProgressMessageEventArgs e)
         {
             if (RestoreProgressEvent_End != null)
             {
-                RestoreProgressEvent_End(value0, value1);
+                RestoreProgressEvent_End(sender, e);
             }
         }
 

@@ -53,11 +53,11 @@ namespace AppDataRestore
     {
         private TSLog _TSLog = new TSLog();
         public virtual event TS.Foundation.Message.AndroidDevice.AndroidDeviceStateChangedBaseHandler AndroidDeviceStateChangedEvent;
-        protected virtual void raise_AndroidDeviceStateChangedEvent(object value0, TS.Foundation.Message.AndroidDevice.AndroidDeviceStateChangedBaseMessage value1)
+        protected virtual void raise_AndroidDeviceStateChangedEvent(object sender, TS.Foundation.Message.AndroidDevice.AndroidDeviceStateChangedBaseMessage e)
         {
              if (AndroidDeviceStateChangedEvent != null)
             {
-                AndroidDeviceStateChangedEvent(value0, value1);
+                AndroidDeviceStateChangedEvent(sender, e);
             }
         }
 

@@ -14,11 +14,11 @@ namespace AppDataRestore
     /// </summary>
     public partial class iOSAppDataRestore
     {
-        protected virtual void raise_RestoreDataDelegateEvent(AppDataRestoreType value0, List<RestoredFileInfoWrapper> value1)
+        protected virtual void raise_RestoreDataDelegateEvent(AppDataRestoreType appDataRestore, List<RestoredFileInfoWrapper> FilesInfo)
         {
             if (RestoreDataDelegateEvent != null)
             {
-                RestoreDataDelegateEvent(value0, value1);
+                RestoreDataDelegateEvent(appDataRestore, FilesInfo);
             }
         }
 
