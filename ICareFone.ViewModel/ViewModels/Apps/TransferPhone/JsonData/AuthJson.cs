@@ -18,14 +18,14 @@ namespace ICareFone.ViewModel.ViewModels.Apps.TransferPhone.JsonData
         /// </summary>
         public AuthJson(IList<int> list, AuthJsonType authJsonType = AuthJsonType.Permissions)
         {
-            Mydata = JsonConvert.SerializeObject(list);
+            Data = JsonConvert.SerializeObject(list);
             // Any value other than Permissions, including values outside the enum, yields "query".
             if (authJsonType == AuthJsonType.Permissions)
             {
-                MyProperty = "permissions";
+                Type = "permissions";
             }else
             {
-                MyProperty = "query";
+                Type = "query";
             }
         }
         /// <summary>
@@ -34,7 +34,7 @@ namespace ICareFone.ViewModel.ViewModels.Apps.TransferPhone.JsonData
         /// </summary>
         [JsonProperty("type")]
         [System.Reflection.Obfuscation(Exclude = false)]
-        public string MyProperty
+        public string Type
         {
             get
             {
@@ -47,7 +47,7 @@ namespace ICareFone.ViewModel.ViewModels.Apps.TransferPhone.JsonData
         }
         [JsonProperty("data")]
         [System.Reflection.Obfuscation(Exclude = false)]
-        public string Mydata
+        public string Data
         {
             get
             {
