@@ -1,5 +1,0 @@
-using Newtonsoft.Json;
-
-namespace ICareFone.ViewModel.ViewModels.Apps.TransferPhone.JsonData
-{
-}
