@@ -20,7 +20,7 @@ internal partial class Module1 {
     internal static unsafe void InitializeCore(LanguageSupport* self) { if (ShouldInitialize()) { InitializeDefaultDomain(self); } InitializeUninitializer(self); ProcessInitialized = 1; DllInitialized = true; }
     internal static void UninitializeDefaultDomain() { _exit_callback(); }
 
-    // The lock: a GCHandle to the lock object (_lock) and its reference count (_ref_count).
+    // The lock: a GCHandle to the lock object and its reference count.
     internal static long _lock;
     internal static int _ref_count;
     internal static void SetLockObject(object value) { _lock = (long)GCHandle.ToIntPtr(GCHandle.Alloc(value)); }
